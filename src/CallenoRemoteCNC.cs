@@ -191,10 +191,15 @@ namespace Calleno.Remote
             finally
             {
                 // The object is disposed and cleared even if DisConnect or Kill threw, so the next
-                // IsConnected finds no object and rebuilds from scratch.
+                // IsConnected finds no object and rebuilds from scratch. A proxy whose server was
+                // just killed fails to dispose; that failure is swallowed too.
                 if (m_RemoteObj != null)
                 {
-                    m_RemoteObj.Dispose();
+                    try
+                    {
+                        m_RemoteObj.Dispose();
+                    }
+                    catch { }
                     m_RemoteObj = null;
                 }
                 m_ProcessID = -1;
@@ -225,7 +230,7 @@ namespace Calleno.Remote
         {
             // Without a SynchronizingObject this runs on a thread-pool thread when the server
             // exits, including after Kill in deinit. It only clears the id and leaves m_RemoteObj
-            // for Close to dispose.
+            // for deinit to dispose.
             m_ProcessID = -1;
         }
 
@@ -276,7 +281,8 @@ namespace Calleno.Remote
         /// </summary>
         public void Close()
         {
-            // IsConnected also calls this to reset state before a reconnect.
+            // Teardown runs once, on the first Close or Dispose. IsConnected and Connect reset
+            // state through deinit instead, so they do not use it up before the caller's Close.
             Dispose();
         }
 
@@ -307,15 +313,15 @@ namespace Calleno.Remote
                     bool err = true;
                     // In server mode a running server process counts as connected without asking
                     // the controller. Only a missing process, either never started or cleared by
-                    // ProcessExit, leads to Close and a fresh Connect.
+                    // ProcessExit, leads to deinit and a fresh Connect.
                     if (IsNeedRemoteServer)
                     {
                         if (m_ProcessID < 0)
                         {
-                            // Close disposes the proxy and kills any remaining server. The
+                            // deinit disposes the proxy and kills any remaining server. The
                             // reconnect below then starts from m_RemoteObj being null, which its
                             // condition requires.
-                            Close();
+                            deinit();
                             err = false;
                         }
                         // err becomes true again only when Connect returns 0. An empty host leaves
@@ -390,9 +396,9 @@ namespace Calleno.Remote
                 }
                 catch
                 {
-                    // Close kills the server that was just launched, so a failed attempt leaves no
+                    // deinit kills the server that was just launched, so a failed attempt leaves no
                     // extra process running.
-                    Close();
+                    deinit();
                     return (short)ErrorCode.SocketError; ;
                 }
             }
@@ -408,13 +414,13 @@ namespace Calleno.Remote
                     return (short)ErrorCode.SocketError; ;
                 }
             }
-            // A null object is treated as a socket failure. In server mode Close also stops the
+            // A null object is treated as a socket failure. In server mode deinit also stops the
             // launched process.
             if (m_RemoteObj == null)
             {
                 if (IsNeedRemoteServer)
                 {
-                    Close();
+                    deinit();
                 }
                 return (short)ErrorCode.SocketError;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Calleno.Remote;
 using Xunit;
@@ -14,36 +15,59 @@ namespace Calleno.Remote.Tests
     /// </summary>
     static class Connection
     {
-        public static CallenoRemoteCNC Open(string host = "127.0.0.1")
+        public static CallenoRemoteCNC Open()
         {
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-            var cnc = new CallenoRemoteCNC(host);
+            var cnc = new CallenoRemoteCNC("127.0.0.1");
+            Assert.True(Until(() => cnc.isConnected()), "no connection");
+            return cnc;
+        }
+
+        /// <summary>
+        /// Asks for up to ten seconds; a throw counts as no.
+        /// </summary>
+        public static bool Until(Func<bool> condition)
+        {
             for (int i = 0; i < 100; i++)
             {
                 try
                 {
-                    if (cnc.isConnected())
-                        return cnc;
+                    if (condition())
+                        return true;
                 }
                 catch { }
                 Thread.Sleep(100);
             }
-            cnc.Close();
-            throw new Exception("no connection to " + host);
+            return false;
+        }
+
+        public static int Servers()
+        {
+            return Directory.GetDirectories("/proc").Count(d => File.Exists(d + "/cmdline") && File.ReadAllText(d + "/cmdline").Contains("CallenoRemoteServer.exe"));
         }
     }
 
     public class ConnectionTests
     {
         [Fact]
-        public void Connects_and_names_the_controller()
+        public void Connects_names_and_closes()
         {
             using (var cnc = Connection.Open())
             {
                 Assert.Equal("127.0.0.1", cnc.Host);
                 Assert.Equal(32, cnc.SeriesNo.Length);
+                Assert.Contains("Stand-in", cnc.MainBoardPlatformName);
                 cnc.Close();
             }
+        }
+
+        [Fact]
+        public void Close_stops_the_server_it_started()
+        {
+            int before = Connection.Servers();
+            var cnc = Connection.Open();
+            cnc.Close();
+            Assert.True(Connection.Until(() => Connection.Servers() == before));
         }
     }
 }

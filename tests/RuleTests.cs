@@ -17,7 +17,6 @@ namespace Calleno.Remote.Tests
         [Fact]
         public void No_host_or_a_negative_timeout_gives_socket_error()
         {
-            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             foreach (var cnc in new[] { new CallenoRemoteCNC(""), new CallenoRemoteCNC("127.0.0.1", -1) })
             {
                 using (cnc)

@@ -37,6 +37,7 @@ namespace Calleno.Remote
         private int m_TimeOut = 5000;
 
         private bool m_isDisposed = false;
+        private bool m_isInitialized = false;
         private CallenoRemoteObj m_RemoteObj;
 
         /// <summary>
@@ -203,6 +204,7 @@ namespace Calleno.Remote
                     m_RemoteObj = null;
                 }
                 m_ProcessID = -1;
+                m_isInitialized = false;
             }
         }
 
@@ -229,9 +231,12 @@ namespace Calleno.Remote
         void ProcessExit(object sender, EventArgs e)
         {
             // Without a SynchronizingObject this runs on a thread-pool thread when the server
-            // exits, including after Kill in deinit. It only clears the id and leaves m_RemoteObj
-            // for deinit to dispose.
-            m_ProcessID = -1;
+            // exits, including after Kill in deinit. It clears the id only if it is still this
+            // server's, disposes the exited process and leaves m_RemoteObj for deinit to dispose.
+            Process process = (Process)sender;
+            if (process.Id == m_ProcessID)
+                m_ProcessID = -1;
+            process.Dispose();
         }
 
         private static bool IsNeedRemoteServer
@@ -312,8 +317,8 @@ namespace Calleno.Remote
                     // 如果remote connection是有loss, 則試著reconnect, 再返回是否連綫成功.
                     bool err = true;
                     // In server mode a running server process counts as connected without asking
-                    // the controller. Only a missing process, either never started or cleared by
-                    // ProcessExit, leads to deinit and a fresh Connect.
+                    // the controller once APIInit has succeeded. Only a missing process, either never
+                    // started or cleared by ProcessExit, leads to deinit and a fresh Connect.
                     if (IsNeedRemoteServer)
                     {
                         if (m_ProcessID < 0)
@@ -329,6 +334,12 @@ namespace Calleno.Remote
                         if (!err && m_ProcessID < 0 && m_RemoteObj == null && m_Host != "")
                         {
                             if (Connect() == 0) err = true;
+                        }
+                        // A server that was not yet listening when Connect ran APIInit is asked
+                        // again, so the controller is initialised before it counts as connected.
+                        else if (err && !m_isInitialized)
+                        {
+                            if (this.APIInit() != 0) err = false;
                         }
                     }
                     else
@@ -361,16 +372,16 @@ namespace Calleno.Remote
             if (IsNeedRemoteServer)
             {
                 IPGlobalProperties ipGlob = System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties();
-                TcpConnectionInformation[] tcpListeners = ipGlob.GetActiveTcpConnections();
+                System.Net.IPEndPoint[] tcpListeners = ipGlob.GetActiveTcpListeners();
                 // Scans 10000 to 10500 inclusive and takes the first port that no active TCP
-                // connection reports as its remote port. If all 501 ports match, m_Port keeps its
-                // previous value, which starts at -1.
+                // listener uses. If all 501 ports match, m_Port keeps its previous value, which
+                // starts at -1.
                 for (int i = PORT_MIN; i <= PORT_MAX; i++)
                 {
                     bool bFindTcpListener = true;
-                    foreach (TcpConnectionInformation tcpListener in tcpListeners)
+                    foreach (System.Net.IPEndPoint tcpListener in tcpListeners)
                     {
-                        if (tcpListener.RemoteEndPoint.Port == i)
+                        if (tcpListener.Port == i)
                         {
                             bFindTcpListener = false;
                             break;
@@ -453,6 +464,7 @@ namespace Calleno.Remote
             {
                 return (short)ErrorCode.SocketError;
             }
+            m_isInitialized = true;
             return 0;
         }
 
@@ -694,8 +706,8 @@ namespace Calleno.Remote
                 rwLock.ReleaseReaderLock();
                 return (short)ErrorCode.SocketError;
             }
-            // Any exception here is swallowed and 0 is still returned, so outputs after the
-            // failing read stay null or zero.
+            // Any exception here returns SocketError, and outputs after the failing read stay null
+            // or zero.
             try
             {
                 Axes = m_RemoteObj.EnableAxes;
@@ -706,7 +718,10 @@ namespace Calleno.Remote
                 AxisName = m_RemoteObj.SupportAxisName;
             }
             catch
-            { }
+            {
+                rwLock.ReleaseReaderLock();
+                return (short)ErrorCode.SocketError;
+            }
             rwLock.ReleaseReaderLock();
             return 0;
         }
@@ -1867,9 +1882,11 @@ namespace Calleno.Remote
                 return (short)ErrorCode.SocketError;
             }
             short ret = m_RemoteObj.GetPLCType(Addr);
-            // Nothing is written unless the area's type equals PlcType.
-            if (ret < 0 || ret != PlcType)
+            // Nothing is written unless the area's type equals PlcType; another type gives ErrorData.
+            if (ret < 0)
                 return ret;
+            if (ret != PlcType)
+                return (short)ErrorCode.ErrorData;
             // Only I, C, S and R are writable here. O and A fall to the default and return
             // ErrorData.
             switch (Addr)
@@ -2316,9 +2333,9 @@ namespace Calleno.Remote
                 return (short)ErrorCode.SocketError;
             }
             // The local path is Destination combined with the whole Source, so D:\bak and O1000
-            // give D:\bak\O1000. Path.Combine returns a rooted Source unchanged, dropping
-            // Destination.
-            short ret = m_RemoteObj.DownloadNCFile(Source, System.IO.Path.Combine(Destination, Source));
+            // give D:\bak\O1000. Leading separators are trimmed first, or Path.Combine would take
+            // a rooted Source such as \NcFiles\O1000 unchanged and drop Destination.
+            short ret = m_RemoteObj.DownloadNCFile(Source, System.IO.Path.Combine(Destination, Source.TrimStart('\\', '/')));
             return ret;
         }
 

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Diagnostics;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Calleno.Remote;
 using Xunit;
@@ -43,7 +46,12 @@ namespace Calleno.Remote.Tests
 
         public static int Servers()
         {
-            return Directory.GetDirectories("/proc").Count(d => File.Exists(d + "/cmdline") && File.ReadAllText(d + "/cmdline").Contains("CallenoRemoteServer.exe"));
+            return ServerIds().Length;
+        }
+
+        public static int[] ServerIds()
+        {
+            return Directory.GetDirectories("/proc").Where(d => File.Exists(d + "/cmdline") && File.ReadAllText(d + "/cmdline").Contains("CallenoRemoteServer.exe")).Select(d => int.Parse(Path.GetFileName(d))).ToArray();
         }
     }
 
@@ -52,12 +60,60 @@ namespace Calleno.Remote.Tests
         [Fact]
         public void Connects_names_and_closes()
         {
+            string seriesNo;
             using (var cnc = Connection.Open())
             {
                 Assert.Equal("127.0.0.1", cnc.Host);
-                Assert.Equal(32, cnc.SeriesNo.Length);
+                seriesNo = cnc.SeriesNo;
+                Assert.Equal(32, seriesNo.Length);
                 Assert.Contains("Stand-in", cnc.MainBoardPlatformName);
                 cnc.Close();
+            }
+            // In server mode the first call comes before the server listens; a later one still
+            // reaches a controller initialised for this host.
+            using (var cnc = new CallenoRemoteCNC("127.0.0.1"))
+            {
+                Assert.True(Connection.Until(() => cnc.SeriesNo != ""));
+                Assert.Equal(seriesNo, cnc.SeriesNo);
+                cnc.Close();
+            }
+        }
+
+        [Fact]
+        public void Reconnects_after_its_server_exits()
+        {
+            using (var cnc = Connection.Open())
+            {
+                int[] ids = Connection.ServerIds();
+                foreach (int id in ids)
+                    Process.GetProcessById(id).Kill();
+                Assert.True(Connection.Until(() => !Connection.ServerIds().Intersect(ids).Any()));
+                Assert.True(Connection.Until(() => cnc.isConnected()));
+                Assert.Equal(ids.Length, Connection.Servers());
+                cnc.Close();
+            }
+        }
+
+        [Fact]
+        public void Skips_ports_that_other_programs_listen_on()
+        {
+            // Listeners that take each connection and close it, on the first ports of the range.
+            var listeners = new System.Collections.Generic.List<TcpListener>();
+            for (int port = 10000; port < 10010; port++)
+            {
+                var listener = new TcpListener(IPAddress.Any, port);
+                try { listener.Start(); } catch (SocketException) { continue; }
+                listeners.Add(listener);
+                new Thread(() => { try { while (true) listener.AcceptTcpClient().Close(); } catch { } }) { IsBackground = true }.Start();
+            }
+            try
+            {
+                using (var cnc = Connection.Open())
+                    cnc.Close();
+            }
+            finally
+            {
+                listeners.ForEach(l => l.Stop());
             }
         }
 

@@ -110,8 +110,8 @@ namespace Calleno.Remote.Tests
                 Assert.Equal(-18, cnc.READ_plc_addr("X", 7, 7, out type, out bytes, out shorts, out ints));
                 Assert.Equal(-18, cnc.WRITE_plc_addr("X", 7, 7, 0, new byte[] { 1 }, null, null));
 
-                // A type that does not match the area's writes nothing.
-                cnc.WRITE_plc_addr("I", 7, 7, 2, new byte[] { 1 }, null, null);
+                // A type that does not match the area's writes nothing and says so.
+                Assert.Equal(ErrorData, cnc.WRITE_plc_addr("I", 7, 7, 2, new byte[] { 1 }, null, null));
                 cnc.READ_plc_ibit(7, 7, out bytes);
                 Assert.Equal(new[] { (byte)'I' }, bytes);
             }
@@ -144,6 +144,10 @@ namespace Calleno.Remote.Tests
                     Assert.Equal("O3000", list.Single()[0]);
                     Assert.Equal(0, cnc.DOWNLOAD_nc_mem("O3000", dir));
                     Assert.Equal("M30\n", File.ReadAllText(Path.Combine(dir, "O3000")));
+                    // A controller path with a leading separator still lands under the chosen folder.
+                    Directory.CreateDirectory(Path.Combine(dir, "NcFiles"));
+                    Assert.Equal(0, cnc.DOWNLOAD_nc_mem("/NcFiles/O3000", dir));
+                    Assert.Equal("M30\n", File.ReadAllText(Path.Combine(dir, "NcFiles", "O3000")));
                     Assert.Equal(0, cnc.DEL_nc_mem(Path.Combine(sub, "O3000")));
                     Assert.Equal(0, cnc.READ_nc_mem_list(out list));
                     Assert.Empty(list);
